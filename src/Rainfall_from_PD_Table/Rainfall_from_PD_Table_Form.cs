@@ -1352,7 +1352,7 @@ namespace EvnoMex
 
             //Delete the selected cells values (column per column)
             int minRowIndex = startCell.RowIndex;
-            for (int col = 0; col < dgView.Columns.Count; col++)
+            for (int col = 0; col < selection_by_col.Length; col++)
             {
                 List<int> delete_cells_rows = selection_by_col[col];
                 if (delete_cells_rows.Count == dgView.Rows.Count) //Delete full column
