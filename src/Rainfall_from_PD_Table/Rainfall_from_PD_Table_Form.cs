@@ -1144,7 +1144,7 @@ namespace EvnoMex
                 OutFile.WriteLine("");
                 for (int kt = 0; kt < nt; kt++)
                 {
-                    if (abortOnEscape()) return;
+                    if (abortOnEscape()) { OutFile.Close(); return; }
 
                     OutFile.Write("  " + tsyn[kt].ToString() + ",");
                     for (int kc = 0; kc < nc; kc++)
@@ -1464,6 +1464,7 @@ namespace EvnoMex
             if (_okEscPressed)
             {
                 toolStripStatusLabel1.Text = "Process aborted by user...";
+                if (_logfile != null) _logfile.Close(false);
                 this.Enabled = true;
                 return true;
             }

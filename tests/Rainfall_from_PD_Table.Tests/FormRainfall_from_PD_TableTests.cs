@@ -248,20 +248,25 @@ namespace EvnoMex.Tests
             Assert.Matches(",Rainfall_from_PD_Table,.*,1$", lines.Last());
         }
 
+        // the window handles a pressed Esc when it lets events through, before writing the csv
         [Fact]
-        public void Escape_AbortsCreation()
+        public void Escape_AbortsCreationAndTheNextOneRuns()
         {
             FormRainfall_from_PD_Table form = OpenWindow();
             FillTable(form, new[,] { { "10", "12" }, { "20", "18" } });
             ToolStripStatusLabel status = Get<ToolStripStatusLabel>(form, "toolStripStatusLabel1");
+            bool pressed = false;
             status.TextChanged += (s, e) =>
             {
-                if (status.Text == "Creating csv file ...") Raise(form, "OnKeyDown", new KeyEventArgs(Keys.Escape));
+                if (!pressed && status.Text == "Writing csv file ...") Raise(form, "OnKeyDown", new KeyEventArgs(Keys.Escape));
+                pressed |= (status.Text == "Writing csv file ...");
             };
             Create(form);
-
             Assert.Equal("Process aborted by user...", status.Text);
             Assert.True(form.Enabled);
+
+            Create(form);
+            Assert.Equal("csv file created succesfully.", status.Text);
             form.Close();
         }
     }
