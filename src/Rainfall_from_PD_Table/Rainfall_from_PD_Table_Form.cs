@@ -273,8 +273,8 @@ namespace EvnoMex
             this.dataGridView_PD.Name = "dataGridView_PD";
             this.dataGridView_PD.Size = new System.Drawing.Size(451, 134);
             this.dataGridView_PD.TabIndex = 3;
-            this.dataGridView_PD.ColumnHeaderMouseClick += new System.Windows.Forms.DataGridViewCellMouseEventHandler(this.dataGridView_GC_ColumnHeaderMouseClick);
-            this.dataGridView_PD.KeyDown += new System.Windows.Forms.KeyEventHandler(this.dataGridView_GC_KeyDown);
+            this.dataGridView_PD.ColumnHeaderMouseClick += new System.Windows.Forms.DataGridViewCellMouseEventHandler(this.dataGridView_PD_ColumnHeaderMouseClick);
+            this.dataGridView_PD.KeyDown += new System.Windows.Forms.KeyEventHandler(this.dataGridView_PD_KeyDown);
             // 
             // Duration
             // 
@@ -679,7 +679,7 @@ namespace EvnoMex
             this.MinimumSize = new System.Drawing.Size(523, 345);
             this.Name = "FormRainfall_from_PD_Table";
             this.Text = "Rainfall Storm Hydrograph from Precipitation-Duration Table";
-            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.FormRainfall_from_PD_Table_Join_FormClosing);
+            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.FormRainfall_from_PD_Table_FormClosing);
             this.KeyDown += new System.Windows.Forms.KeyEventHandler(this.FormRainfall_from_PD_Table_KeyDown);
             this.menuStrip1.ResumeLayout(false);
             this.menuStrip1.PerformLayout();
@@ -1243,7 +1243,7 @@ namespace EvnoMex
             }
         }
 
-        private void dataGridView_GC_ColumnHeaderMouseClick(object sender, DataGridViewCellMouseEventArgs e)
+        private void dataGridView_PD_ColumnHeaderMouseClick(object sender, DataGridViewCellMouseEventArgs e)
         {
             if (_lastClickedCol == -1) _lastClickedCol = e.ColumnIndex;
             if ((Control.ModifierKeys & Keys.Shift) == Keys.Shift) // Range selection shift key is pressed
@@ -1309,7 +1309,7 @@ namespace EvnoMex
         }
 
         // read pasted values from the clipboard
-        private void dataGridView_GC_KeyDown(object sender, KeyEventArgs e)
+        private void dataGridView_PD_KeyDown(object sender, KeyEventArgs e)
         {
             if ((e.Control && e.KeyCode == Keys.V)) PasteClipboardValue(dataGridView_PD);
             else
@@ -1454,7 +1454,7 @@ namespace EvnoMex
         }
 
 
-        private void FormRainfall_from_PD_Table_Join_FormClosing(object sender, FormClosingEventArgs e)
+        private void FormRainfall_from_PD_Table_FormClosing(object sender, FormClosingEventArgs e)
         {
             _UT.Record();
         }
