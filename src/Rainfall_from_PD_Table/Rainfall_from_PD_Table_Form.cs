@@ -1178,8 +1178,7 @@ namespace EvnoMex
             sMessage = "";
             if (dataGridView_PD.Rows[kr].Cells[kc].Value == null) sMessage = "empty cell."; else
             {
-                string s = "";
-                s = dataGridView_PD.Rows[kr].Cells[kc].Value.ToString().Trim();
+                string s = dataGridView_PD.Rows[kr].Cells[kc].Value.ToString().Trim();
                 s = s.Replace("\r", "").Replace("\n", "");
                 if (s.Length == 0) sMessage = "empty cell."; else
                 {
